@@ -54,3 +54,25 @@ namespace AcRotateByAttValue.ToolMain
         }
     }
 }
+
+namespace AcRotateByAttValue.ToolMain
+{
+    public class mInitialize : IExtensionApplication
+    {
+        public static string ApplicationName, ApplicationLocation, ApplicationFilenBaseName;
+        public static System.Collections.Generic.List<string> CommandsGlobal, CommandsLocal, CommandGroups;
+        public static Autodesk.AutoCAD.DatabaseServices.Database _db;
+        public static Autodesk.AutoCAD.EditorInput.Editor _ed;
+        public static bool _IsLizensiert;
+
+        public void Initialize()
+        {
+            new AssemblyInfo.AssemblyInfo();
+            _IsLizensiert = License.checkLicense("AcPropsByAttValue");
+            RegistryUpdate.RegisterForDemandLoading();
+        }
+        public void Terminate()
+        {
+        }
+    }
+}
