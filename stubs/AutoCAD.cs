@@ -372,7 +372,7 @@ namespace Autodesk.AutoCAD.EditorInput
 		public PromptResult GetKeywords(PromptKeywordOptions _o)
 		{
 			string _message = _o.Message + (_o.AppendKeywordsToMessage ? " [" + string.Join("/", _o.Keywords.Select(_k => _k.GlobalName)) + "] <" + _o.Keywords.Default + ">: " : "");
-			for (string _line; (_line = Ask(_message)) != null; Console.Write("\nUngültige Option."))
+			for (string _line; (_line = Ask(_message)) != null; Console.Write("\nUngültige Option.\n"))
 			{
 				Keyword _kw = _o.Keywords.FirstOrDefault(_k => _k.GlobalName.StartsWith(_line == "" ? _o.Keywords.Default ?? "?" : _line, StringComparison.OrdinalIgnoreCase));
 				if (_kw != null) return new PromptResult { StringResult = _kw.GlobalName };
