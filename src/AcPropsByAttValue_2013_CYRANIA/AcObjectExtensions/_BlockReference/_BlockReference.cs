@@ -33,7 +33,6 @@ namespace AcObjectExtensions
 					_attRef.Position = _attDef.Position.TransformBy(_bref.BlockTransform);
 					_attRef.Rotation = _attDef.Rotation + _bref.Rotation;
 				}
-				_attRef.Close();
 			}
 		}
 	}
