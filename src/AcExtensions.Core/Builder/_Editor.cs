@@ -125,16 +125,14 @@ namespace AcObjectExtensions
 			{
 				for (int i = 0; i < SSet.Count; i++)
 				{
-					ObjectId ObjId = SSet[i].ObjectId;
-					output.Add(ObjId);
+					output.Add(SSet[i].ObjectId);
 				}
 			}
 			return output;
 		}
 		public static void dtDeselectObjects(this Editor _ed)
 		{
-			ObjectId[] _SelectMe = new ObjectId[] { };
-			_ed.SetImpliedSelection(_SelectMe);
+			_ed.SetImpliedSelection(new ObjectId[] { });
 		}
 		public static void dtSelectObjects(this Editor _ed, ObjectIdCollection _oids)
 		{

@@ -21,8 +21,7 @@ namespace AcRotateByAttValue.AssemblyInfo
 
             ToolMain.mInitialize.ApplicationName = _Ass.GetName().Name;
 
-            string _AssPath = _Ass.Location;
-            System.IO.FileInfo _fi = new System.IO.FileInfo(_AssPath);
+            System.IO.FileInfo _fi = new System.IO.FileInfo(_Ass.Location);
             ToolMain.mInitialize.ApplicationLocation = _fi.DirectoryName;
 
             if (!ToolMain.mInitialize.ApplicationLocation.EndsWith("\\"))

@@ -139,8 +139,7 @@ namespace AcRotateByAttValue
                         double DrehungWert = Double.NaN;
                         if (double.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out DrehungWert))
                         {
-                            double _Drehung = DrehungWert * 0.0174532925199433;
-                            _bref.Rotation = _Drehung;
+                            _bref.Rotation = DrehungWert * 0.0174532925199433;
                         }
                     }
                     _bref.dtAttsync(_tr);

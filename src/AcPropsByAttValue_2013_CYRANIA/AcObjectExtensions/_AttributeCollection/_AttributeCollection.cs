@@ -59,8 +59,7 @@ namespace AcObjectExtensions
         }
         public static void dtMoveAttributes(this AttributeCollection _atts, Transaction _tr, Vector3d _moveVector)
         {
-            Matrix3d _myDisplasment = Matrix3d.Displacement(_moveVector);
-            dtTransformAttributes(_atts, _tr, _myDisplasment);
+            dtTransformAttributes(_atts, _tr, Matrix3d.Displacement(_moveVector));
         }
         public static void dtTransformAttributes(this AttributeCollection _atts, Transaction _tr, Matrix3d _TransMatrix)
         {
@@ -153,7 +152,7 @@ namespace AcObjectExtensions
                 AttributeReference _attRef = (AttributeReference)_tr.GetObject(_refID, OpenMode.ForWrite, false);
                 if (_NewWidths.ContainsKey(_attRef.Tag))
                 {
-                    _attRef.WidthFactor = (double)_NewWidths[_attRef.Tag];
+                    _attRef.WidthFactor = _NewWidths[_attRef.Tag];
                 }
                 _attRef.Close();
             }
